@@ -11,7 +11,7 @@ namespace MSSQLWorker
 	/// </summary>
 	public static class MSSQL
 	{
-		static string _DataSource = "203.0.113.10";
+		static string _DataSource = Environment.GetEnvironmentVariable("MSSQL_DATASOURCE") ?? "203.0.113.10";
 		static string _UserID = "fentazo";
 		static string _Password = "<password>";
 		static string _InitialCatalog  = "MT4TRADE";
